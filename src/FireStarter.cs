@@ -82,10 +82,9 @@ public class FireStarter : Enemy
 				cleanSweepCol = board.width;
 				if (OnCleanSweepAshStarted != null)
 					OnCleanSweepAshStarted(this);
-				// The counter restarts at the threshold itself, so unless OnCleanSweepAshStarted
-				// changes stepsUntilNextCleanSweep the next sweep begins on the following counting
-				// step.
-				stepsSinceLastCleanSweep = GetNextCleanSweepSteps();
+				// The counter starts again, so the next sweep waits for the interval FireGenerator
+				// rolls on OnCleanSweepAshStarted.
+				stepsSinceLastCleanSweep = 0;
 			}
 		}
 	}

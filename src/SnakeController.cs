@@ -275,12 +275,14 @@ public class SnakeController : MonoBehaviour, InputListener {
 				OnSegmentExited(this);
 			}
 
+			// An exit cell never joins the body: the snake loses one segment a step until none is
+			// left.
+			PopTail();
+			RedrawSnake();
 			if (posArray.Length < 1) {
 				SnakeExitted();
 			}
 
-			// An exit cell never joins the body, so the snake shrinks by one each step through the
-			// tail pop in MoveSnake.
 			return false;
 		}
 

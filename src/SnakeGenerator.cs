@@ -92,9 +92,8 @@ public class SnakeGenerator : IGenerator
 			tries += 1;
 		}
 
-		// madeToMake rises by 2 each pass, so every other remaining slot is filled with the last
-		// cell and the others stay default.
-		for (; madeToMake < totalToMake; madeToMake++, madeToMake++)
+		// Every remaining slot is filled with the last cell.
+		for (; madeToMake < totalToMake; madeToMake++)
 		{
 			newArray[totalToMake - madeToMake - 1] = currCell;
 		}

@@ -131,7 +131,7 @@ public class TimeKeeper : SingletonMonoBehaviour<TimeKeeper> {
 			timeElapsed += deltaTime;
 		}
 
-		if (applyTimeLimit && timeElapsed >= gameLength) {
+		if (_gameRunning && applyTimeLimit && timeElapsed >= gameLength) {
 			TimeUp ();
 		}
 	}

@@ -1,0 +1,6 @@
+public enum DifficultyLevel {
+	None,
+	Easy,
+	Medium,
+	Hard
+}
