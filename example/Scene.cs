@@ -167,8 +167,8 @@ public class Scene {
 
 		progression = Obj("ProgressionKeeper", null).AddComponent<ProgressionKeeper>();
 		progression.easyLevels = new Level[] {
-			MakeLevel("EFAAAAAAEBCDEFGHZZZZZZZZAAAAAAAA", 10, 6),
-			MakeLevel("EGAAAAAAFHBCDEGHZZZZZZZZAAAAAAAA", 10, 7),
+			MakeLevel("EFAAAAAAHBCDEFGHZZZZZZZZAAAAAAAA", 10, 6),
+			MakeLevel("EGAAAAAAKHBCDEGHZZZZZZZZAAAAAAAA", 10, 7),
 		};
 		progression.mediumLevels = new Level[] {
 			MakeLevel("FHAAAAAAHCDEFGHIMMMMMMMMAAAAAAAA", 14, -1),
@@ -176,7 +176,7 @@ public class Scene {
 		};
 		progression.hardLevels = new Level[] {
 			MakeLevel("GIAAAAAAJDEFGHIKFFFFFFFFDCDCDCDC", 16, -1),
-			MakeLevel("GJAAAAAAKDEFGHJLFGFGFGFGCDCDCDCD", 16, -1),
+			MakeLevel("GLAAAAAAKDEFGHJLFGFGFGFGCDCDCDCD", 16, -1),
 		};
 
 		GameObject gui = Obj("GUI", null);
