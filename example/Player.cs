@@ -118,6 +118,8 @@ public class Player {
 		MenuTweens tweens = scene.menuTweens;
 		text.AppendLine("Menu: " + (tweens.menuTweenIn.PlayedOrder >= tweens.menuTweenOut.PlayedOrder ? "in" : "out") +
 			", help panel: " + (tweens.infoPanelTweenIn.PlayedOrder > tweens.infoPanelTweenOut.PlayedOrder ? "in" : "out"));
+		text.AppendLine("Menu tween out ends at " + tweens.menuTweenOut.EndValue.y + ", HeadHunter at " +
+			scene.headHunter.transform.position.x + "," + scene.headHunter.transform.position.y);
 		Board board = scene.board;
 		if (board.GetLoadedLevel == null) {
 			return text.ToString();
