@@ -120,6 +120,13 @@ public class Player {
 			", help panel: " + (tweens.infoPanelTweenIn.PlayedOrder > tweens.infoPanelTweenOut.PlayedOrder ? "in" : "out"));
 		text.AppendLine("Menu tween out ends at " + tweens.menuTweenOut.EndValue.y + ", HeadHunter at " +
 			scene.headHunter.transform.position.x + "," + scene.headHunter.transform.position.y);
+		Vector3 warning = scene.warning.transform.position;
+		if (warning.x < int.MaxValue) {
+			text.AppendLine("Path ending! (warning at " + warning.x + "," + warning.y + ")");
+		}
+		if (scene.rowMarker.activeSelf) {
+			text.AppendLine("Guide lines: row " + scene.rowMarker.transform.position.y + ", column " + scene.columnMarker.transform.position.x);
+		}
 		Board board = scene.board;
 		if (board.GetLoadedLevel == null) {
 			return text.ToString();

@@ -19,6 +19,9 @@ public class Scene {
 	public SnakeMaker snakeMaker;
 	public HeadHunter headHunter;
 	public GameObject prefabs;
+	public GameObject warning;
+	public GameObject rowMarker;
+	public GameObject columnMarker;
 	public List<dfLabel> labels = new List<dfLabel>();
 	public List<TextMesh> texts = new List<TextMesh>();
 
@@ -252,10 +255,13 @@ public class Scene {
 		tutorial.premadeBoard = premade;
 		Obj("BoardExitsControl", null).AddComponent<BoardExitsControl>();
 
-		Obj("FinishedPathWarning", null).AddComponent<FinishedPathWarning>();
+		warning = Obj("FinishedPathWarning", null);
+		warning.AddComponent<FinishedPathWarning>();
 		GameObject marker = Obj("TouchMarker", null);
-		Obj("Row", marker).AddComponent<SpriteRenderer>();
-		Obj("Column", marker).AddComponent<SpriteRenderer>();
+		rowMarker = Obj("Row", marker);
+		rowMarker.AddComponent<SpriteRenderer>();
+		columnMarker = Obj("Column", marker);
+		columnMarker.AddComponent<SpriteRenderer>();
 		marker.AddComponent<TouchMarker>();
 
 		GameObject maker2 = Obj("SnakeMaker", null);

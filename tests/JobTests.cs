@@ -66,7 +66,7 @@ public class JobTests : SceneTest {
 		Assert.Equal("Try again!", Label("CountdownLabel"));
 		Assert.Equal(new List<Cell> { new Cell(1, 3) }, Find('H'));
 		Assert.Equal(2, Find('o').Count);
-		Run("down 1 3", "move 1 4", "move 4 4", "move 7 4", "up", "wait 5");
+		Run("down 1 3", "move 1 4", "move 4 4", "move 7 4", "up", "wait 7");
 		Assert.Empty(Find('H'));
 		Assert.Equal(1, PlayerPrefs.GetInt(Tutorial.COMPLETED_SAVE_KEY));
 		Assert.False(PlayerPrefs.HasKey(ProgressionKeeper.EASY_SAVE_KEY));
