@@ -73,4 +73,136 @@ public class JobTests : SceneTest {
 		Assert.Equal("Easy: level 1 of 2", Label("EasyProgress"));
 		Assert.Contains("Menu: in", player.Show());
 	}
+
+	[Fact]
+	public void Job04_SteeringFollowsTheDrawnPathWithWarningAndGuideLines() {
+		StartLevel("Easy");
+		Assert.Contains(new Cell(4, 0), Find('+'));
+		Run("down 4 5", "move 6 5");
+		Assert.Contains("Guide lines: row 5, column 6", player.Show());
+		Run("move 6 3");
+		Assert.Contains("Guide lines: row 3, column 6", player.Show());
+		Run("up");
+		Assert.DoesNotContain("Guide lines", player.Show());
+		Assert.Equal(new List<Cell> { new Cell(5, 5), new Cell(6, 5), new Cell(6, 4), new Cell(6, 3) }, Find('+'));
+		Assert.DoesNotContain("Path ending!", player.Show());
+		Run("wait 1");
+		Assert.Equal(new List<Cell> { new Cell(6, 5) }, Find('H'));
+		Assert.Contains("Path ending! (warning at 5,5)", player.Show());
+		Run("wait 1");
+		Assert.Equal(new List<Cell> { new Cell(6, 3) }, Find('H'));
+	}
+
+	[Fact]
+	public void Job05_EatingGrowsTheSnakeAndReachingTheTargetWinsAndSaves() {
+		StartLevel("Easy");
+		Place<PelletMultiplier>(4, 6);
+		Place<PelletMultiplier>(4, 8);
+		Assert.Equal(2, Find('m').Count);
+		Run("wait 0.5");
+		Assert.Single(Find('m'));
+		Assert.Equal(4, Find('o').Count);
+		Assert.Equal("83%", Label("CompletionLabel"));
+		Assert.Null(Label("CountdownLabel"));
+		Run("wait 1");
+		Assert.Equal("100%", Label("CompletionLabel"));
+		Assert.Equal("Success!", Label("CountdownLabel"));
+		Assert.Equal("Easy: level 2 of 2", Label("EasyProgress"));
+		Assert.Equal(2, PlayerPrefs.GetInt(ProgressionKeeper.EASY_SAVE_KEY));
+		Assert.Contains("Menu: out", player.Show());
+		Run("wait 1.5");
+		Assert.Contains("Menu: in", player.Show());
+		Restart(false);
+		Assert.Equal("Easy: level 2 of 2", Label("EasyProgress"));
+	}
+
+	[Fact]
+	public void Job06_PelletKinds() {
+		StartLevel("Medium");
+		Assert.Equal(new List<Cell> { new Cell(5, 7) }, Find('H'));
+		Place<PelletSpeedBoost>(6, 7);
+		Place<PelletExtraSnake>(8, 7);
+		Place<PelletColoured>(9, 7);
+		Place<PelletTimed>(0, 0);
+		Run("wait 1.3");
+		Assert.Contains(new Cell(9, 7), Find('H'));
+		Assert.Equal(2, Find('H').Count);
+		Assert.Empty(Find('s'));
+		Assert.Empty(Find('x'));
+		Assert.Empty(Find('c'));
+		Assert.Equal("43%", Label("CompletionLabel"));
+		Run("wait 2.9");
+		Assert.Single(Find('t'));
+		Run("wait 1");
+		Assert.Empty(Find('t'));
+	}
+
+	[Fact]
+	public void Job07_RunningIntoAWallLosesAndTheNextLevelStartsCleanly() {
+		StartLevel("Easy");
+		Run("down 4 5", "move 6 5", "move 6 3", "up", "wait 2.5");
+		Assert.Equal(new List<Cell> { new Cell(6, 3) }, Find('H'));
+		Assert.Null(Label("CountdownLabel"));
+		Run("wait 0.5");
+		Assert.Equal("Oh no! :c", Label("CountdownLabel"));
+		Assert.Contains("Menu: out", player.Show());
+		Run("wait 2");
+		Assert.Contains("Menu: in", player.Show());
+		Assert.Empty(Find('H'));
+		Assert.Empty(Find('o'));
+		Assert.Equal("Easy: level 1 of 2", Label("EasyProgress"));
+		Run("press MainMenuControl.StartNextEasyLevel", "wait 4.7");
+		Assert.Equal(new List<Cell> { new Cell(4, 6) }, Find('H'));
+		Assert.Equal(3, Find('o').Count);
+		Assert.Null(Label("CountdownLabel"));
+	}
+
+	[Fact]
+	public void Job08_SpikeArrowLinesCrossAtTheIdsIntervalAndKillTheHead() {
+		StartLevel("Medium");
+		Run("wait 14.9");
+		Assert.Empty(Find('A'));
+		Run("wait 4");
+		List<Cell> arrows = Find('A');
+		Assert.Equal(14, arrows.Count);
+		Assert.True(arrows.TrueForAll(c => c.y == 0));
+		Run("wait 2.5");
+		Assert.True(Find('A').TrueForAll(c => c.y == 1));
+		Assert.Null(Label("CountdownLabel"));
+		Run("wait 15.5");
+		Assert.Equal("Oh no! :c", Label("CountdownLabel"));
+	}
+
+	[Fact]
+	public void Job09_FireStartsAtTheIdsIntervalSpreadsBurnsToAshAndKills() {
+		StartLevel("Hard");
+		Run("wait 2.8");
+		Assert.Empty(Find('F'));
+		Run("wait 0.3");
+		Assert.Single(Find('F'));
+		Assert.Empty(Find('*'));
+		Run("wait 3");
+		Assert.True(Find('F').Count > 1);
+		Run("wait 3");
+		Assert.NotEmpty(Find('*'));
+		Assert.Null(Label("CountdownLabel"));
+		for (int i = 0; i < 36 && Label("CountdownLabel") == null; i++) {
+			Run("wait 0.5");
+		}
+		Assert.Equal("Oh no! :c", Label("CountdownLabel"));
+	}
+
+	[Fact]
+	public void Job10_ExitingSnakeLeavesSegmentBySegmentScoringItsMultiplier() {
+		Run("press MainMenuControl.StartNextEasyLevel");
+		Place<PelletMultiplier>(4, 4);
+		Run("down 1 3", "move 1 4", "move 7 4", "up");
+		List<string> seen = new List<string>();
+		for (int i = 0; i < 180; i++) {
+			string state = Text("ScoreKeeper") + " " + Find('o').Count;
+			if (seen.Count == 0 || seen[seen.Count - 1] != state) seen.Add(state);
+			Run("wait 0.03");
+		}
+		Assert.Equal(new[] { "Score: 0 2", "Score: 0 3", "Score: 10 2", "Score: 20 1", "Score: 30 0", "Score: 40 0" }, seen);
+	}
 }
