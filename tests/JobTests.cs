@@ -205,4 +205,87 @@ public class JobTests : SceneTest {
 		}
 		Assert.Equal(new[] { "Score: 0 2", "Score: 0 3", "Score: 10 2", "Score: 20 1", "Score: 30 0", "Score: 40 0" }, seen);
 	}
+
+	/// <summary>
+	/// Cells the head moves up its column (of 10) in a second.
+	/// </summary>
+	int StepsUpInASecond() {
+		int y = Find('H')[0].y;
+		Run("wait 1");
+		return (Find('H')[0].y - y + 10) % 10;
+	}
+
+	[Fact]
+	public void Job11_HoldingTheBodyBoostsWhileTheBoostTimeLasts() {
+		Restart(true);
+		StartLevel("Easy");
+		Assert.Equal(2, StepsUpInASecond());
+		Cell body = Find('o')[0];
+		Run("down " + body.x + " " + body.y, "wait 0.5");
+		Assert.Equal(2, StepsUpInASecond());
+		Run("up");
+		Place<PelletSpeedBoost>(4, Find('H')[0].y + 1);
+		Run("wait 0.5", "down 4 " + Find('o')[0].y, "up", "wait 0.5");
+		Assert.Equal(2, StepsUpInASecond());
+		Run("down 4 " + Find('o')[0].y, "wait 0.5");
+		Assert.Equal(4, StepsUpInASecond());
+		Run("wait 3.5");
+		Assert.Equal(2, StepsUpInASecond());
+	}
+
+	[Fact]
+	public void Job12_DrawingANewSnakeByHand() {
+		StartLevel("Medium");
+		string draw = "press SnakeInputManager.ForceManualBeginHandlingInput SnakeMaker";
+		Run(draw, "down 1 10", "move 2 10", "up");
+		Assert.Single(Find('H'));
+		Run(draw, "down 7 11", "move 7 12", "move 9 12", "up");
+		Assert.Equal(new List<Cell> { new Cell(9, 12), new Cell(5, 7) }, Find('H'));
+		Assert.Equal(new[] { new Cell(7, 11), new Cell(7, 12), new Cell(8, 12), new Cell(9, 12) },
+			System.Array.ConvertAll(scene.snakeMaker.savePremadeSnakeSlot.cellsOfSnake, v => new Cell(v)));
+		PremadeSnake premade = ScriptableObject.CreateInstance<PremadeSnake>();
+		premade.cellsOfSnake = new Vector2[] { new Vector2(0, 0), new Vector2(1, 0), new Vector2(2, 0) };
+		scene.snakeMaker.loadPremadeSnakes = new PremadeSnake[] { premade };
+		Run(draw, "down 5 5", "up");
+		Assert.Contains(new Cell(2, 0), Find('H'));
+		Assert.Equal(3, Find('H').Count);
+	}
+
+	[Fact]
+	public void Job13_CheckAllLevelsLogsEachLevel() {
+		scene.progression.easyLevels[0].targetLength = 91;
+		scene.progression.easyLevels[1].targetLength = 1000;
+		Run("press CheckAllLevelsAreValid.CheckAllLevels");
+		string log = console.ToString();
+		Assert.Contains("Warning: Level Easy1 has the exact same open cells as the target length!", log);
+		Assert.Contains("Error: Level Easy2 has less open cells than the target length!", log);
+		foreach (string level in new[] { "Medium1", "Medium2", "Hard1", "Hard2" }) {
+			Assert.Contains("Level " + level + " is OK!", log);
+		}
+		Assert.DoesNotContain("Easy1 is OK", log);
+	}
+
+	[Fact]
+	public void Job14_MenuTweensAreScaledToTheScreenHeight() {
+		Assert.Contains("Menu tween out ends at -900,", player.Show());
+		Assert.Equal(1200, scene.menuTweens.infoPanelTweenOut.EndValue.y);
+		Assert.Equal(30, scene.menuTweens.infoButtonTweenIn.EndValue.y);
+	}
+
+	[Fact]
+	public void Job15_HeadHunterTakesAnEmptyCell() {
+		StartLevel("Easy");
+		for (int x = 0; x < 10; x++) {
+			for (int y = 0; y < 10; y++) {
+				if ((x != 3 || y != 7) && !board.IsCellOccupiedByAnything(new Cell(x, y))) {
+					Wall wall = new GameObject("Wall").AddComponent<Wall>();
+					wall.cell = new Cell(x, y);
+					board.AddWall(wall);
+				}
+			}
+		}
+		scene.headHunter = new GameObject("HeadHunter").AddComponent<HeadHunter>();
+		Run("wait 0.03");
+		Assert.Contains("HeadHunter at 3,7", player.Show());
+	}
 }
