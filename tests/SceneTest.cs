@@ -125,4 +125,15 @@ public abstract class SceneTest : IDisposable {
 		}
 		return null;
 	}
+
+	/// <summary>
+	/// Sends a spike arrow the way LineEnemySpawner does.
+	/// </summary>
+	protected SpikeArrow Arrow(int x, int y, Snake.Direction heading) {
+		GameObject prefab = UnityEngine.Object.FindObjectOfType<LineEnemySpawner>().prefab;
+		SpikeArrow arrow = (UnityEngine.Object.Instantiate(prefab) as GameObject).GetComponent<SpikeArrow>();
+		arrow.BecomeActive(new Cell(x, y), heading);
+		board.AddEnemy(arrow);
+		return arrow;
+	}
 }
