@@ -152,13 +152,13 @@ public class RuleTests : SceneTest {
 
 	[Fact]
 	public void LevelGenerationFromId() {
-		string id = "DHAAAAAA" + "AAAAAAAA" + "ABCDEFGH" + "BAAZAAAA";
+		string id = "DHAAAAAA" + "DCCCCCCC" + "ABCDEFGH" + "BAAZAAAA";
 		board.LoadLevel(id, MakeLevel(id, 8, -1));
 		Run("wait 0.03");
-		Assert.Empty(Find('#'));
+		Assert.Equal(new List<Cell> { new Cell(3, 3), new Cell(2, 2), new Cell(3, 2) }, Find('#'));
 		Assert.Equal(new List<Cell> { new Cell(3, 7) }, Find('H'));
 		Assert.Equal(new List<Cell> { new Cell(3, 1), new Cell(3, 0) }, Find('o'));
-		Assert.Equal("Target: 7", Label("TargetLengthLabel"));
+		Assert.Equal("Target: 6", Label("TargetLengthLabel"));
 		Assert.Equal(11, scene.fireStarter.stepsUntilNextCleanSweep);
 		Assert.Equal(4, scene.fireStarter.stepsUntilNextFireStarts);
 		scene.fireStarter.StartFireAt(new Cell(6, 6));
