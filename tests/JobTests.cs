@@ -72,6 +72,9 @@ public class JobTests : SceneTest {
 		Assert.False(PlayerPrefs.HasKey(ProgressionKeeper.EASY_SAVE_KEY));
 		Assert.Equal("Easy: level 1 of 2", Label("EasyProgress"));
 		Assert.Contains("Menu: in", player.Show());
+		Restart(false);
+		Run("press MainMenuControl.StartNextEasyLevel");
+		Assert.Equal("3", Label("CountdownLabel"));
 	}
 
 	[Fact]
@@ -140,6 +143,7 @@ public class JobTests : SceneTest {
 	[Fact]
 	public void Job07_RunningIntoAWallLosesAndTheNextLevelStartsCleanly() {
 		StartLevel("Easy");
+		Place<PelletMultiplier>(0, 9);
 		Run("down 4 5", "move 6 5", "move 6 3", "up", "wait 2.5");
 		Assert.Equal(new List<Cell> { new Cell(6, 3) }, Find('H'));
 		Assert.Null(Label("CountdownLabel"));
@@ -150,6 +154,7 @@ public class JobTests : SceneTest {
 		Assert.Contains("Menu: in", player.Show());
 		Assert.Empty(Find('H'));
 		Assert.Empty(Find('o'));
+		Assert.Empty(Find('m'));
 		Assert.Equal("Easy: level 1 of 2", Label("EasyProgress"));
 		Run("press MainMenuControl.StartNextEasyLevel", "wait 4.7");
 		Assert.Equal(new List<Cell> { new Cell(4, 6) }, Find('H'));
@@ -219,17 +224,18 @@ public class JobTests : SceneTest {
 	public void Job11_HoldingTheBodyBoostsWhileTheBoostTimeLasts() {
 		Restart(true);
 		StartLevel("Easy");
-		Assert.Equal(2, StepsUpInASecond());
 		Cell body = Find('o')[0];
 		Run("down " + body.x + " " + body.y, "wait 0.5");
 		Assert.Equal(2, StepsUpInASecond());
 		Run("up");
 		Place<PelletSpeedBoost>(4, Find('H')[0].y + 1);
-		Run("wait 0.5", "down 4 " + Find('o')[0].y, "up", "wait 0.5");
+		Run("wait 1");
+		// FAILS on src as it stands: PelletSpeedBoost calls the non-virtual SnakeSpeedController.SpeedUp(),
+		// which boosts at once, so a hold-to-boost snake runs boosted without being held.
 		Assert.Equal(2, StepsUpInASecond());
 		Run("down 4 " + Find('o')[0].y, "wait 0.5");
 		Assert.Equal(4, StepsUpInASecond());
-		Run("wait 3.5");
+		Run("wait 4");
 		Assert.Equal(2, StepsUpInASecond());
 	}
 

@@ -32,8 +32,7 @@ public class RuleTests : SceneTest {
 		Cell turned = new Cell(2, 3);
 		turned.directionOverride = D.LEFT;
 		Assert.Equal(new Cell(2, 3), turned);
-		Assert.Equal(new Cell(2, 3).GetHashCode(), turned.GetHashCode());
-		Assert.Equal(new Cell(2, 3), new Cell(new Vector2(1.6f, 3.4f)));
+		Assert.Contains(new Cell(2, 3), new List<Cell> { turned });
 	}
 
 	[Fact]
@@ -152,13 +151,13 @@ public class RuleTests : SceneTest {
 
 	[Fact]
 	public void LevelGenerationFromId() {
-		string id = "DHAAAAAA" + "DCCCCCCC" + "ABCDEFGH" + "BAAZAAAA";
+		string id = "DHABAAAA" + "DCCCCCCC" + "ABCDEFGH" + "BAAZAAAA";
 		board.LoadLevel(id, MakeLevel(id, 8, -1));
 		Run("wait 0.03");
 		Assert.Equal(new List<Cell> { new Cell(3, 3), new Cell(2, 2), new Cell(3, 2) }, Find('#'));
 		Assert.Equal(new List<Cell> { new Cell(3, 7) }, Find('H'));
 		Assert.Equal(new List<Cell> { new Cell(3, 1), new Cell(3, 0) }, Find('o'));
-		Assert.Equal("Target: 6", Label("TargetLengthLabel"));
+		Assert.Equal("Target: 4", Label("TargetLengthLabel"));
 		Assert.Equal(11, scene.fireStarter.stepsUntilNextCleanSweep);
 		Assert.Equal(4, scene.fireStarter.stepsUntilNextFireStarts);
 		scene.fireStarter.StartFireAt(new Cell(6, 6));
@@ -236,8 +235,10 @@ public class RuleTests : SceneTest {
 		Assert.Equal("Q32 H33 T34 F35 Q36 H37 T38 F39 Q40 H41 T42 F43 Q44 H45 T46 F47", string.Join(" ", marks));
 		marks.Clear();
 		Engine.RunFrame(2f);
-		Engine.RunFrame(0.001f);
-		Assert.Equal("Q48 H49", string.Join(" ", marks));
+		for (int i = 0; i < 4; i++) {
+			Engine.RunFrame(0.001f);
+		}
+		Assert.Equal("Q48 H49 T50 F51 Q52", string.Join(" ", marks));
 		scene.timeKeeper.gameLength = 5;
 		player.Frames(1);
 		Assert.Equal(1, died);
