@@ -39,8 +39,7 @@ public class SnakeSpeedController : MonoBehaviour {
 	}
 
 	public void SpeedUp() {
-		speedUpTimeRemaining += boostTime;
-		snake.currentSpeed = moveSpeed / boostFactor;
+		SpeedUp(boostFactor, boostTime);
 	}
 
 }
