@@ -11,7 +11,6 @@ public class dfControl : MonoBehaviour {
 	}
 
 	public bool IsInteractive {
-		get { return m_IsInteractive; }
 		set { m_IsInteractive = value; }
 	}
 }
@@ -29,7 +28,6 @@ public class dfRadialSprite : dfControl {
 	[SerializeField] float m_FillAmount = 1f;
 
 	public float FillAmount {
-		get { return m_FillAmount; }
 		set { m_FillAmount = value; }
 	}
 }

@@ -17,10 +17,6 @@ namespace UnityEngine {
 		public RequireComponent(Type requiredComponent) {
 			m_Types = new Type[] { requiredComponent };
 		}
-
-		public RequireComponent(Type requiredComponent, Type requiredComponent2) {
-			m_Types = new Type[] { requiredComponent, requiredComponent2 };
-		}
 	}
 
 	/// <summary>
@@ -35,10 +31,6 @@ namespace UnityEngine {
 			set { m_Name = value; }
 		}
 
-		static bool IsNullOrDestroyed(Object o) {
-			return ReferenceEquals(o, null) || o.m_Destroyed;
-		}
-
 		static bool CompareBaseObjects(Object lhs, Object rhs) {
 			bool lhsNull = ReferenceEquals(lhs, null);
 			bool rhsNull = ReferenceEquals(rhs, null);
@@ -50,7 +42,6 @@ namespace UnityEngine {
 
 		public static bool operator ==(Object x, Object y) { return CompareBaseObjects(x, y); }
 		public static bool operator !=(Object x, Object y) { return !CompareBaseObjects(x, y); }
-		public static implicit operator bool(Object exists) { return !IsNullOrDestroyed(exists); }
 
 		public override bool Equals(object other) {
 			Object o = other as Object;
@@ -64,10 +55,6 @@ namespace UnityEngine {
 
 		public override string ToString() {
 			return name + " (" + GetType().FullName + ")";
-		}
-
-		public static Object Instantiate(Object original) {
-			return Engine.Instantiate(original);
 		}
 
 		public static T Instantiate<T>(T original) where T : Object {
@@ -122,14 +109,7 @@ namespace UnityEngine {
 			m_Live = true;
 		}
 
-		public GameObject(string name, params Type[] components) : this(name) {
-			foreach (Type t in components) {
-				AddComponent(t);
-			}
-		}
-
 		public Transform transform { get { return m_Transform; } }
-		public GameObject gameObject { get { return this; } }
 
 		public bool activeSelf { get { return m_ActiveSelf; } }
 
@@ -241,12 +221,8 @@ namespace UnityEngine {
 			}
 		}
 
-		public Renderer renderer { get { return GetComponent<Renderer>(); } }
-
-		public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
 		public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
 		public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(); }
 	}
 
 	/// <summary>
@@ -255,9 +231,9 @@ namespace UnityEngine {
 	public class Transform : Component, IEnumerable {
 		internal Transform m_Parent;
 		internal readonly List<Transform> m_Children = new List<Transform>();
-		Vector3 m_LocalPosition = Vector3.zero;
+		Vector3 m_LocalPosition = new Vector3(0f, 0f, 0f);
 		Vector3 m_LocalScale = Vector3.one;
-		Vector3 m_EulerAngles = Vector3.zero;
+		Vector3 m_EulerAngles = new Vector3(0f, 0f, 0f);
 
 		public Vector3 localPosition {
 			get { return m_LocalPosition; }
@@ -274,14 +250,9 @@ namespace UnityEngine {
 			set { m_LocalScale = value; }
 		}
 
-		/// <summary>Degrees, each in [0, 360); Rotate adds to them.</summary>
-		public Vector3 eulerAngles {
-			get { return m_EulerAngles; }
-			set { m_EulerAngles = new Vector3(WrapAngle(value.x), WrapAngle(value.y), WrapAngle(value.z)); }
-		}
-
+		/// <summary>Adds to the Euler angles (degrees, each kept in [0, 360)).</summary>
 		public void Rotate(float xAngle, float yAngle, float zAngle) {
-			eulerAngles = new Vector3(m_EulerAngles.x + xAngle, m_EulerAngles.y + yAngle, m_EulerAngles.z + zAngle);
+			m_EulerAngles = new Vector3(WrapAngle(m_EulerAngles.x + xAngle), WrapAngle(m_EulerAngles.y + yAngle), WrapAngle(m_EulerAngles.z + zAngle));
 		}
 
 		static float WrapAngle(float a) {
@@ -291,15 +262,10 @@ namespace UnityEngine {
 
 		/// <summary>Like Unity's `transform.parent =`: keeps the world position.</summary>
 		public Transform parent {
-			get { return m_Parent; }
-			set { SetParent(value, true); }
+			set { SetParent(value); }
 		}
 
-		public void SetParent(Transform newParent) {
-			SetParent(newParent, true);
-		}
-
-		public void SetParent(Transform newParent, bool worldPositionStays) {
+		void SetParent(Transform newParent) {
 			if (m_Destroyed) return;
 			if (!ReferenceEquals(newParent, null)) {
 				if (newParent.m_Destroyed) return;
@@ -314,30 +280,13 @@ namespace UnityEngine {
 			if (!ReferenceEquals(m_Parent, null)) m_Parent.m_Children.Remove(this);
 			m_Parent = newParent;
 			if (!ReferenceEquals(newParent, null)) newParent.m_Children.Add(this);
-			if (worldPositionStays) position = world;
+			position = world;
 			Engine.RefreshLiveness(gameObject);
 		}
 
 		public int childCount { get { return m_Children.Count; } }
 
 		public Transform GetChild(int index) { return m_Children[index]; }
-
-		/// <summary>A direct child by name ("a/b" walks down), or null.</summary>
-		public Transform Find(string n) {
-			Transform current = this;
-			foreach (string part in n.Split('/')) {
-				Transform next = null;
-				foreach (Transform child in current.m_Children) {
-					if (child.name == part) {
-						next = child;
-						break;
-					}
-				}
-				if (ReferenceEquals(next, null)) return null;
-				current = next;
-			}
-			return current;
-		}
 
 		/// <summary>Enumerates a snapshot, so children may be destroyed or moved meanwhile.</summary>
 		public IEnumerator GetEnumerator() {
@@ -355,17 +304,6 @@ namespace UnityEngine {
 		[SerializeField] internal bool m_Enabled = true;
 		// Whether OnEnable has run and OnDisable has not since.
 		internal bool m_EnabledLive;
-
-		public bool enabled {
-			get { return m_Enabled; }
-			set {
-				if (m_Enabled == value) return;
-				m_Enabled = value;
-				if (m_Destroyed || ReferenceEquals(m_GameObject, null) || !m_GameObject.m_Live || !m_Awoken) return;
-				if (value) Engine.EnableBehaviour(this);
-				else Engine.DisableBehaviour(this);
-			}
-		}
 	}
 
 	public class MonoBehaviour : Behaviour {
@@ -402,16 +340,6 @@ namespace UnityEngine {
 			}
 		}
 
-		public void StopCoroutine(IEnumerator routine) {
-			foreach (Coroutine c in Engine.s_Coroutines) {
-				if (ReferenceEquals(c.m_Owner, this) && ReferenceEquals(c.m_Routine, routine)) c.m_Stopped = true;
-			}
-		}
-
-		public void StopCoroutine(Coroutine routine) {
-			if (routine != null && ReferenceEquals(routine.m_Owner, this)) routine.m_Stopped = true;
-		}
-
 		public void StopAllCoroutines() {
 			Engine.StopCoroutinesOf(this);
 		}
@@ -425,10 +353,7 @@ namespace UnityEngine {
 		}
 	}
 
-	public class YieldInstruction {
-	}
-
-	public sealed class WaitForSeconds : YieldInstruction {
+	public sealed class WaitForSeconds {
 		internal float m_Seconds;
 
 		public WaitForSeconds(float seconds) {
@@ -436,11 +361,11 @@ namespace UnityEngine {
 		}
 	}
 
-	public sealed class WaitForEndOfFrame : YieldInstruction {
+	public sealed class WaitForEndOfFrame {
 	}
 
-	public sealed class Coroutine : YieldInstruction {
-		internal enum Wait { None, NextFrame, Seconds, EndOfFrame, Other }
+	public sealed class Coroutine {
+		internal enum Wait { None, NextFrame, Seconds, EndOfFrame }
 
 		internal MonoBehaviour m_Owner;
 		internal IEnumerator m_Routine;
@@ -449,7 +374,6 @@ namespace UnityEngine {
 		internal Wait m_Wait;
 		internal double m_Due;
 		internal int m_YieldFrame;
-		internal Coroutine m_WaitingOn;
 
 		/// <summary>Advances to the next yield and records what it waits for.</summary>
 		internal void Step() {
@@ -474,10 +398,6 @@ namespace UnityEngine {
 			}
 			else if (y is WaitForEndOfFrame) {
 				m_Wait = Wait.EndOfFrame;
-			}
-			else if (y is Coroutine) {
-				m_Wait = Wait.Other;
-				m_WaitingOn = (Coroutine)y;
 			}
 			else {
 				// null and anything unknown resume next frame.
@@ -532,8 +452,7 @@ namespace UnityEngine {
 				Coroutine c = s_Coroutines[i];
 				if (c.m_Stopped || c.m_YieldFrame >= s_FrameCount) continue;
 				bool ready = (c.m_Wait == Coroutine.Wait.NextFrame)
-					|| (c.m_Wait == Coroutine.Wait.Seconds && s_Time >= c.m_Due - TimeEpsilon)
-					|| (c.m_Wait == Coroutine.Wait.Other && (c.m_WaitingOn == null || c.m_WaitingOn.m_Stopped));
+					|| (c.m_Wait == Coroutine.Wait.Seconds && s_Time >= c.m_Due - TimeEpsilon);
 				if (ready) c.Step();
 			}
 

@@ -54,8 +54,7 @@ public class GoTween {
 	internal GoTweenConfig m_Config;
 	internal Vector3 m_From;
 	internal float m_Elapsed;
-
-	public bool isComplete { get; internal set; }
+	internal bool m_Complete;
 
 	internal void Update(float deltaTime) {
 		m_Elapsed += deltaTime;
@@ -65,7 +64,7 @@ public class GoTween {
 			// Ends on the end value, or back at the start after an even number of ping-pongs.
 			bool backAtStart = m_Config.m_LoopType == GoLoopType.PingPong && iterations % 2 == 0 && iterations > 0;
 			Apply(backAtStart ? 0f : 1f);
-			isComplete = true;
+			m_Complete = true;
 			return;
 		}
 		if (m_Duration <= 0f) {
@@ -118,13 +117,13 @@ public static class Go {
 		List<GoTween> running = new List<GoTween>(s_Tweens);
 		foreach (GoTween tween in running) {
 			if (tween.m_Target == null) {
-				tween.isComplete = true;
+				tween.m_Complete = true;
 			}
 			else {
 				tween.Update(deltaTime);
 			}
 		}
-		s_Tweens.RemoveAll(delegate(GoTween t) { return t.isComplete; });
+		s_Tweens.RemoveAll(delegate(GoTween t) { return t.m_Complete; });
 	}
 
 	internal static void ClearTweens() {

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's rendering components (UnityEngine): Renderer, SpriteRenderer, Sprite, Material, TextMesh. They hold values; nothing is drawn.
+// Stand-in for the Unity engine's rendering components (UnityEngine): Renderer, SpriteRenderer, Material, TextMesh. They hold values; nothing is drawn.
 namespace UnityEngine {
 
 	public class Material : Object {
@@ -18,9 +18,6 @@ namespace UnityEngine {
 		}
 	}
 
-	public class Sprite : Object {
-	}
-
 	public class Renderer : Component {
 		[SerializeField] Material m_Material;
 		[SerializeField] string m_SortingLayerName = "Default";
@@ -36,38 +33,19 @@ namespace UnityEngine {
 				}
 				return m_Material;
 			}
-			set {
-				m_Material = value;
-				m_OwnsMaterial = true;
-			}
-		}
-
-		public Material sharedMaterial {
-			get { return m_Material; }
-			set {
-				m_Material = value;
-				m_OwnsMaterial = false;
-			}
 		}
 
 		public string sortingLayerName {
-			get { return m_SortingLayerName; }
 			set { m_SortingLayerName = value; }
 		}
 	}
 
 	public class SpriteRenderer : Renderer {
 		[SerializeField] Color m_Color = Color.white;
-		[SerializeField] Sprite m_Sprite;
 
 		public Color color {
 			get { return m_Color; }
 			set { m_Color = value; }
-		}
-
-		public Sprite sprite {
-			get { return m_Sprite; }
-			set { m_Sprite = value; }
 		}
 	}
 

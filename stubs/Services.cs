@@ -8,21 +8,17 @@ namespace UnityEngine {
 	/// <summary>Game time: set only by Engine.RunFrame, never read from the wall clock.</summary>
 	public static class Time {
 		public static float deltaTime { get { return Engine.s_DeltaTime; } }
-		public static float time { get { return (float)Engine.s_Time; } }
 		public static int frameCount { get { return Engine.s_FrameCount; } }
 	}
 
 	public enum TouchPhase {
 		Began,
-		Moved,
-		Stationary,
-		Ended,
-		Canceled
+		Ended
 	}
 
 	public struct Touch {
-		public Vector2 position { get; set; }
-		public TouchPhase phase { get; set; }
+		public Vector2 position { get; }
+		public TouchPhase phase { get; }
 	}
 
 	/// <summary>
@@ -60,7 +56,7 @@ namespace UnityEngine {
 			s_HeldLastFrame = false;
 			s_Down = false;
 			s_Up = false;
-			mousePosition = Vector3.zero;
+			mousePosition = new Vector3(0f, 0f, 0f);
 		}
 	}
 
@@ -91,7 +87,6 @@ namespace UnityEngine {
 		public static Camera main { get; set; }
 
 		public float orthographicSize {
-			get { return m_OrthographicSize; }
 			set { m_OrthographicSize = value; }
 		}
 
@@ -126,7 +121,6 @@ namespace UnityEngine {
 
 		/// <summary>Host: where the prefs live (default "playerprefs.prefs" in the current directory).</summary>
 		public static string FilePath {
-			get { return s_FilePath; }
 			set {
 				s_FilePath = value;
 				s_Values = null;
@@ -222,7 +216,7 @@ namespace UnityEngine {
 
 	/// <summary>Editor drawing: nothing is drawn.</summary>
 	public static class Gizmos {
-		public static Color color { get; set; }
+		public static Color color { set { } }
 
 		public static void DrawCube(Vector3 center, Vector3 size) {
 		}
