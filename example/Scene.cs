@@ -61,7 +61,7 @@ public class Scene {
 		return colour;
 	}
 
-	static Level MakeLevel(string id, int size, int targetLength) {
+	public static Level MakeLevel(string id, int size, int targetLength) {
 		Level level = ScriptableObject.CreateInstance<Level>();
 		level.ID = id;
 		level.levelWidth = size;

@@ -42,9 +42,7 @@ public class FaultTests : SceneTest {
 	[Fact]
 	public void GeneratedSnakeLongerThanFourHasNoStrayCell() {
 		string id = "HBAAAAAA" + "AAAAAAAA" + "AAAAAAAA" + "AAAAAAAA";
-		Level level = ScriptableObject.CreateInstance<Level>();
-		level.levelWidth = level.levelHeight = 10;
-		board.LoadLevel(id, level);
+		board.LoadLevel(id, Scene.MakeLevel(id, 10, -1));
 		Assert.Equal(7, Snake.snakeLength);
 		Assert.Equal(new List<Cell> { new Cell(7, 1) }, Find('H'));
 		Assert.Equal(new List<Cell> { new Cell(7, 5), new Cell(7, 4), new Cell(7, 3), new Cell(7, 2) }, Find('o'));

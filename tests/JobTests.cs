@@ -230,8 +230,6 @@ public class JobTests : SceneTest {
 		Run("up");
 		Place<PelletSpeedBoost>(4, Find('H')[0].y + 1);
 		Run("wait 1");
-		// FAILS on src as it stands: PelletSpeedBoost calls the non-virtual SnakeSpeedController.SpeedUp(),
-		// which boosts at once, so a hold-to-boost snake runs boosted without being held.
 		Assert.Equal(2, StepsUpInASecond());
 		Run("down 4 " + Find('o')[0].y, "wait 0.5");
 		Assert.Equal(4, StepsUpInASecond());

@@ -103,15 +103,6 @@ public class RuleTests : SceneTest {
 		Assert.DoesNotContain(new Cell(0, 7), drawn);
 	}
 
-	static Level MakeLevel(string id, int size, int target) {
-		Level level = ScriptableObject.CreateInstance<Level>();
-		level.ID = id;
-		level.levelWidth = size;
-		level.levelHeight = size;
-		level.targetLength = target;
-		return level;
-	}
-
 	[Fact]
 	public void BoardLoadingAndReset() {
 		List<string> events = new List<string>();
@@ -121,7 +112,7 @@ public class RuleTests : SceneTest {
 		Board.OnLoadPremadeLevel += premade => events.Add("premade");
 		StartLevel("Medium");
 		Place<PelletTimed>(0, 0);
-		board.LoadLevel("EGAAAAAAKHBCDEGHZZZZZZZZAAAAAAAA", MakeLevel("EGAAAAAAKHBCDEGHZZZZZZZZAAAAAAAA", 12, 7));
+		board.LoadLevel("EGAAAAAAKHBCDEGHZZZZZZZZAAAAAAAA", Scene.MakeLevel("EGAAAAAAKHBCDEGHZZZZZZZZAAAAAAAA", 12, 7));
 		Assert.Equal(new[] { "about 0", "size 14x14 0", "load FHAAAAAAHCDEFGHIMMMMMMMMAAAAAAAA", "about 1", "size 12x12 0", "load EGAAAAAAKHBCDEGHZZZZZZZZAAAAAAAA" }, events);
 		Run("wait 0.03");
 		Assert.Equal(board.walls.nonDefaultCount, Find('#').Count);
@@ -152,7 +143,7 @@ public class RuleTests : SceneTest {
 	[Fact]
 	public void LevelGenerationFromId() {
 		string id = "DHABAAAA" + "DCCCCCCC" + "ABCDEFGH" + "BAAZAAAA";
-		board.LoadLevel(id, MakeLevel(id, 8, -1));
+		board.LoadLevel(id, Scene.MakeLevel(id, 8, -1));
 		Run("wait 0.03");
 		Assert.Equal(new List<Cell> { new Cell(3, 3), new Cell(2, 2), new Cell(3, 2) }, Find('#'));
 		Assert.Equal(new List<Cell> { new Cell(3, 7) }, Find('H'));
@@ -178,7 +169,7 @@ public class RuleTests : SceneTest {
 		Assert.Equal("18: 8,0", lines[8]);
 		Assert.Equal("18: 8,7", lines[15]);
 		id = "EFAAAAAAHBCDEFGHZZZZZZZZAAAAAAAA";
-		board.LoadLevel(id, MakeLevel(id, 10, 5));
+		board.LoadLevel(id, Scene.MakeLevel(id, 10, 5));
 		Run("wait 0.03");
 		Assert.Equal("Target: 5", Label("TargetLengthLabel"));
 		Assert.True(scene.fireStarter.stepsUntilNextFireStarts > 1000000);
