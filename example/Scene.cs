@@ -163,10 +163,8 @@ public class Scene {
 		board.snakePrefab = snake;
 		board.maxSnakes = 3;
 
-		timeKeeper = Obj("TimeKeeper", null).AddComponent<TimeKeeper>();
-		texts.Add(timeKeeper.gameObject.AddComponent<TextMesh>());
-		texts.Add(Obj("ScoreKeeper", null).AddComponent<TextMesh>());
-		texts[1].gameObject.AddComponent<ScoreKeeper>();
+		timeKeeper = Text("TimeKeeper").gameObject.AddComponent<TimeKeeper>();
+		Text("ScoreKeeper").gameObject.AddComponent<ScoreKeeper>();
 
 		progression = Obj("ProgressionKeeper", null).AddComponent<ProgressionKeeper>();
 		progression.easyLevels = new Level[] {

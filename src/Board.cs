@@ -53,12 +53,11 @@ public class Board : SingletonMonoBehaviour<Board> {
 		if (OnAboutToLoadLevel != null) {
 			OnAboutToLoadLevel();
 		}
+		width = level.levelWidth;
+		height = level.levelHeight;
 		UnloadLevel();
 		loadedLevelID = id;
 		loadedLevel = level;
-		width = level.levelWidth;
-		height = level.levelHeight;
-		walls = new CountedGridStorage<Wall>(width, height);
 		if (OnBoardSizeChanged != null) {
 			OnBoardSizeChanged(width, height);
 		}
