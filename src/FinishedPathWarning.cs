@@ -13,6 +13,10 @@ public class FinishedPathWarning : MonoBehaviour {
         StartCoroutine( DisappearAfterSeconds(0) );
     }
 
+    private void OnDestroy() {
+        SnakeController.OnAboutToFinishPath -= HandleOnFinishedPath;
+    }
+
     private void HandleOnFinishedPath(SnakeController snake) {
         AppearAtSnakePos(snake.Head());
     }

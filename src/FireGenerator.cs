@@ -27,9 +27,17 @@ public class FireGenerator : IGenerator
 		FireStarter.OnCleanSweepAshStarted += HandleOnCleanSweepAshStarted;
 	}
 
+	void OnDestroy()
+	{
+		Board.OnLoadLevel -= HandleOnLoadLevel;
+		FireStarter.OnFireStarted -= HandleOnFireStarted;
+		FireStarter.OnCleanSweepAshStarted -= HandleOnCleanSweepAshStarted;
+	}
+
 	void HandleOnLoadLevel (string levelID, Level lvl)
 	{
 		nextFireIndex = defaultNextFireIndex;
+		cleanSweepIndex = 0;
 		GenerateFromID(levelID);
 	}
 

@@ -23,7 +23,7 @@ public class FireStarter : Enemy
 	int stepsSinceLastCleanSweep = 0;
 	int stepsSinceLastFireStarted = 0;
 
-	int cleanSweepCol = 0;
+	int cleanSweepCol = -1;
 
 	public static event System.Action<FireStarter> OnFireCellAdded;
 	public static event System.Action<FireStarter> OnFireStarted;
@@ -69,9 +69,9 @@ public class FireStarter : Enemy
 			stepsSinceLastFireStarted = 0;
 		}
 
-		// A new sweep is only counted down while no sweep is running; cleanSweepCol stays positive
-		// for the whole sweep.
-		if (cleanSweepCol <= 0)
+		// A new sweep is only counted down while no sweep is running; cleanSweepCol stays at 0 or
+		// above for the whole sweep.
+		if (cleanSweepCol < 0)
 		{
 			stepsSinceLastCleanSweep += 1;
 			if (stepsSinceLastCleanSweep >= stepsUntilNextCleanSweep)
@@ -171,10 +171,10 @@ public class FireStarter : Enemy
 
 	void HandleOnGameOver ()
 	{
-		// An unsubscribe of a handler that was never added does nothing, so removing it whenever
-		// cleanSweepCol is not negative is harmless.
+		// A sweep still running is stopped, and the next game counts down to a new one.
 		if (cleanSweepCol >= 0)
 			TimeKeeper.OnHalfStep -= OnHalfStepCleanSweep;
+		cleanSweepCol = -1;
 
 		TimeKeeper.OnFullStep -= OnFullStepChanceRolls;
 		// Extinguish removes cells from cellsAlight, so the grid is copied to a list before

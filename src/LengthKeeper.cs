@@ -34,6 +34,14 @@ public class LengthKeeper : SingletonMonoBehaviour<LengthKeeper> {
         UpdateLabel();
     }
 
+    protected override void OnDestroy() {
+        base.OnDestroy();
+        SnakeController.OnGrew -= HandleOnGrew;
+        SnakeController.OnSpawned -= HandleOnSpawned;
+        TimeKeeper.OnStartGame -= HandleOnStartGame;
+        Board.OnLoadLevel -= HandleOnLoadLevel;
+    }
+
     private void HandleOnLoadLevel(string arg1, Level arg2) {
         // A level's own target of 1 or more wins; otherwise one is worked out from the board and
         // level ID.
@@ -81,9 +89,9 @@ public class LengthKeeper : SingletonMonoBehaviour<LengthKeeper> {
         int lineDirDistribution = wallGenerator.ToIndexInt(chars[3]);
 
         // Example: 100 free cells and index values 2, 1 and 3 give 60 - 2 - 4 - 6 = 48, capped to
-        // 30 below.
+        // 30 below, and kept one above the snake's starting length, which chars[0] also gives.
         targetLength = Mathf.RoundToInt(totalPossibleLength * 0.6f) - numberOfLineConfigs - 4 * lengthDistribution - 2 * lineDirDistribution;
-        targetLength = Mathf.Min(targetLength, 30);
+        targetLength = Mathf.Max(Mathf.Min(targetLength, 30), numberOfLineConfigs + 1);
         Debug.Log("target len = " + targetLength + " tote poss " + totalPossibleLength + " totalCells=" + totalCells);
     }
 

@@ -20,6 +20,12 @@ public class ScoreKeeper : SingletonMonoBehaviour<ScoreKeeper> {
         SnakeController.OnSegmentExited += OnSegmentExited;
     }
 
+    protected override void OnDestroy() {
+        base.OnDestroy();
+        TimeKeeper.OnStartGame -= HandleOnStartGame;
+        SnakeController.OnSegmentExited -= OnSegmentExited;
+    }
+
     private void HandleOnStartGame() {
         ResetScore();
     }

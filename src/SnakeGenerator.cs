@@ -63,7 +63,9 @@ public class SnakeGenerator : IGenerator
 		while(!goodPlacement && tries < 500)
 		{
 			madeToMake = 0;
-			currCell = new Cell(ToIndexInt(ids[0]) % boardW, ToIndexInt(ids[1]) % boardH);
+			// Each try starts one cell further on, row by row, from the start the ID gives.
+			currCell = new Cell((ToIndexInt(ids[0]) + tries) % boardW, (ToIndexInt(ids[1]) + tries / boardW) % boardH);
+			stillGoodPlacement = true;
 			newArray = new Cell[totalToMake];
 			// At most four cells are placed by walking free squares; any remaining length is
 			// filled afterwards.
@@ -79,8 +81,7 @@ public class SnakeGenerator : IGenerator
 				}
 				else
 				{
-					// Once a placement fails this flag stays false, so later tries never succeed
-					// and the loop just runs up to 500 times.
+					// This try fails, and the next one starts from the following cell.
 					stillGoodPlacement = false;
 					Debug.Log("failed!");
 				}

@@ -39,14 +39,12 @@ public class SnakeMaker : MonoBehaviour, InputListener {
 				return false;
 			}
 			Cell cellPosition = board.ConvertScreenPositionToCell (InputController.GetInputPosition);
-			// The first touched cell starts the path without an on-board check; later cells are
-			// joined by a board path from the current tail.
+			// The first touched cell starts the path if it is on the board; later cells are joined
+			// by a board path from the current tail.
 			if (paintingCells == null) {
-				paintingCells = new List<Cell>{ cellPosition };
+				paintingCells = new List<Cell>();
 			}
-			else {
-				AddSnakeCell (cellPosition);
-			}
+			AddSnakeCell (cellPosition);
 			if (paintingCells != null) {
 				snakeRenderer.Clear ();
 				snakeRenderer.CreateSnake(transform, paintingCells.ToArray(), Snake.Direction.INVALID, snakeColourDuringDrawing);

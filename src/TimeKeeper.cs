@@ -65,6 +65,11 @@ public class TimeKeeper : SingletonMonoBehaviour<TimeKeeper> {
 		LengthKeeper.OnSnakeComplete += HandleOnSnakeComplete;
 	}
 
+	protected override void OnDestroy() {
+		base.OnDestroy();
+		LengthKeeper.OnSnakeComplete -= HandleOnSnakeComplete;
+	}
+
 	public void StartGameCountdown() {
 		StartCoroutine (ProcessStartGameCountdown ());
 	}

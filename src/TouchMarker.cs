@@ -29,6 +29,11 @@ public class TouchMarker : MonoBehaviour {
 		colMarker.SetActive(false);
 	}
 	
+	void OnDestroy () {
+		SnakeLineDrawer.OnAddedCellToPath -= HandleOnAddedCellToPath;
+		SnakeLineDrawer.OnFinishedDrawingPath -= HandleOnFinishedDrawingPath;
+	}
+	
 	void HandleOnFinishedDrawingPath (Cell obj) {
 		rowMarker.SetActive(false);
 		colMarker.SetActive(false);

@@ -80,7 +80,7 @@ public class WallGenerator : IGenerator {
             // different cells of the same ID.
             startingPointWrapper = (startingPointWrapper + 1) % idStringLength;
             lengthWrapper = (lengthWrapper + 2) % idStringLength;
-            lengthWrapper = (lengthWrapper + 2) % idStringLength;
+            directionsWrapper = (directionsWrapper + 2) % idStringLength;
     	      
             // Counts only pieces actually laid, which may be fewer than length when a line is
             // blocked or leaves the board.

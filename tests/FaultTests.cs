@@ -87,7 +87,14 @@ public class FaultTests : SceneTest {
 		Run("wait 12");
 		Assert.Equal(2, sweeps.Count);
 		Assert.Equal(13, sweeps[0]);
-		// The sweep crosses back to column 0 in 15 steps, then waits the 12 rolled from the ID's 'C'.
-		Assert.Equal(15 + 12, sweeps[1] - sweeps[0]);
+		// The sweep passes column 0 in its 17th step, then waits the 12 rolled from the ID's 'C'.
+		Assert.Equal(16 + 12, sweeps[1] - sweeps[0]);
+		Run("wait 2");
+		scene.timeKeeper.GameOver();
+		Run("wait 2.5");
+		StartLevel("Hard");
+		scene.fireStarter.stepsUntilNextFireStarts = int.MaxValue;
+		Run("wait 7");
+		Assert.Equal(3, sweeps.Count);
 	}
 }

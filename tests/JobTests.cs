@@ -243,6 +243,8 @@ public class JobTests : SceneTest {
 		string draw = "press SnakeInputManager.ForceManualBeginHandlingInput SnakeMaker";
 		Run(draw, "down 1 10", "move 2 10", "up");
 		Assert.Single(Find('H'));
+		Run(draw, "down -1 10", "move 0 10", "move 1 10", "up");
+		Assert.Single(Find('H'));
 		Run(draw, "down 7 11", "move 7 12", "move 9 12", "up");
 		Assert.Equal(new List<Cell> { new Cell(9, 12), new Cell(5, 7) }, Find('H'));
 		Assert.Equal(new[] { new Cell(7, 11), new Cell(7, 12), new Cell(8, 12), new Cell(9, 12) },

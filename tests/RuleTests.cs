@@ -59,7 +59,7 @@ public class RuleTests : SceneTest {
 		StartLevel("Easy");
 		Pellet pellet = Place<PelletTimed>(0, 0);
 		scene.fireStarter.StartFireAt(new Cell(9, 9));
-		Assert.True(board.IsCellOccupiedByWall(new Cell(2, 4)));
+		Assert.True(board.IsCellOccupiedByWall(new Cell(3, 4)));
 		Assert.False(board.IsCellOccupiedByWall(new Cell(2, 14)));
 		Assert.True(board.IsCellOccupiedBySnakes(new Cell(4, 2)));
 		Assert.False(board.IsCellOccupiedBySnakes(new Cell(4, 12)));
@@ -68,7 +68,7 @@ public class RuleTests : SceneTest {
 		Assert.Null(board.GetSnakeHeadOnCell(new Cell(4, 4)));
 		Assert.Same(pellet, board.GetPelletOnCell(new Cell(0, 0)));
 		Assert.Same(scene.fireStarter, board.GetEnemyOnCell(new Cell(9, 9)));
-		foreach (Cell taken in new[] { new Cell(2, 4), new Cell(4, 3), new Cell(0, 0), new Cell(9, 9) }) {
+		foreach (Cell taken in new[] { new Cell(3, 4), new Cell(4, 3), new Cell(0, 0), new Cell(9, 9) }) {
 			Assert.True(board.IsCellOccupiedByAnything(taken));
 		}
 		Assert.False(board.IsCellOccupiedByAnything(new Cell(5, 5)));
@@ -173,6 +173,14 @@ public class RuleTests : SceneTest {
 		Run("wait 0.03");
 		Assert.Equal("Target: 5", Label("TargetLengthLabel"));
 		Assert.True(scene.fireStarter.stepsUntilNextFireStarts > 1000000);
+		// The snake's start (3,1) runs into the wall at (3,2), so it starts one cell on; a 'Z'
+		// would take the worked-out target below zero, and it stays one above the snake's length.
+		id = "DZABAAAA" + "DCCCCCCC" + "ABCDEFGH" + "BAAZAAAA";
+		board.LoadLevel(id, Scene.MakeLevel(id, 8, -1));
+		Run("wait 0.03");
+		Assert.Equal(new List<Cell> { new Cell(4, 1) }, Find('H'));
+		Assert.Equal(new List<Cell> { new Cell(4, 3), new Cell(4, 2) }, Find('o'));
+		Assert.Equal("Target: 4", Label("TargetLengthLabel"));
 	}
 
 	[Fact]
@@ -249,9 +257,9 @@ public class RuleTests : SceneTest {
 		Assert.Equal(Enemy.EnemyResponseOnSnakeEnterCell.ENEMY_DIES, arrow.ResponseIfSnakeEntersCell(new Cell(7, 6), new Cell(7, 7)));
 		Assert.Equal(Enemy.EnemyResponseOnSnakeEnterCell.SNAKE_DIES, arrow.ResponseIfSnakeEntersCell(new Cell(7, 8), new Cell(7, 7)));
 		Assert.Equal(Enemy.EnemyResponseOnSnakeEnterCell.SNAKE_DIES, arrow.ResponseIfSnakeEntersCell(new Cell(6, 7), new Cell(7, 7)));
-		SpikeArrow wallBound = Arrow(1, 4, D.RIGHT);
+		SpikeArrow wallBound = Arrow(2, 4, D.RIGHT);
 		SpikeArrow behind = Arrow(4, 6, D.UP);
-		Assert.Equal(new List<Cell> { new Cell(7, 7), new Cell(4, 6), new Cell(1, 4) }, Find('A'));
+		Assert.Equal(new List<Cell> { new Cell(7, 7), new Cell(4, 6), new Cell(2, 4) }, Find('A'));
 		Run("wait 0.5");
 		Assert.True(behind == null);
 		Assert.Equal(new Cell(4, 6), Snake.Head());
