@@ -87,7 +87,8 @@ public class FaultTests : SceneTest {
 		Run("wait 12");
 		Assert.Equal(2, sweeps.Count);
 		Assert.Equal(13, sweeps[0]);
-		// The sweep passes column 0 in its 17th step, then waits the 12 rolled from the ID's 'C'.
+		// The sweep takes 16 steps to reach column 0; the step that sweeps it is the first of the
+		// 12 rolled from the ID's 'C'.
 		Assert.Equal(16 + 12, sweeps[1] - sweeps[0]);
 		Run("wait 2");
 		scene.timeKeeper.GameOver();
