@@ -133,9 +133,9 @@ public class FireStarter : Enemy
 	/// <summary>
 	/// A snake head entering an ash square clears that ash immediately.
 	/// </summary>
-	void HandleOnMoved (SnakeController obj)
+	void HandleOnMoved (SnakeController snake)
 	{
-		Cell head = obj.Head();
+		Cell head = snake.Head();
 		
 		FireCell ashCell = cellsInAsh.GetInBoundsOrNull(head.x, head.y);
 		if (ashCell != null)

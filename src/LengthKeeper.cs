@@ -42,22 +42,22 @@ public class LengthKeeper : SingletonMonoBehaviour<LengthKeeper> {
         Board.OnLoadLevel -= HandleOnLoadLevel;
     }
 
-    private void HandleOnLoadLevel(string arg1, Level arg2) {
+    private void HandleOnLoadLevel(string levelID, Level level) {
         // A level's own target of 1 or more wins; otherwise one is worked out from the board and
         // level ID.
-        if (arg2.targetLength > 0)
-            targetLength = arg2.targetLength;
+        if (level.targetLength > 0)
+            targetLength = level.targetLength;
         else
             DecideOnTargetLength();
     }
     
     public static event System.Action OnSnakeComplete;
 
-    private void HandleOnSpawned(SnakeController obj) {
+    private void HandleOnSpawned(SnakeController snake) {
         UpdateLabel();
     }
 
-    private void HandleOnGrew(SnakeController obj) {
+    private void HandleOnGrew(SnakeController snake) {
         UpdateLabel();
     }
 

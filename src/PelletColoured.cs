@@ -25,8 +25,8 @@ public class PelletColoured : Pellet {
         SnakeController.OnStartedExitting -= HandleOnSnakeGone;
     }
 
-    private void HandleOnSnakeGone(SnakeController obj) {
-        if (obj.snakeColour == colour)
+    private void HandleOnSnakeGone(SnakeController snake) {
+        if (snake.snakeColour == colour)
             BecomePerished();
     }
 

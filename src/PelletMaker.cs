@@ -66,14 +66,14 @@ public class PelletMaker : MonoBehaviour {
         tutorialActive = false;
     }
 
-    private void HandleOnPerished(Pellet obj) {
-        if (pellets.Contains(obj))
-            pellets.Remove(obj);
+    private void HandleOnPerished(Pellet pellet) {
+        if (pellets.Contains(pellet))
+            pellets.Remove(pellet);
     }
 
-    private void HandleOnEaten(Pellet arg1, SnakeController arg2) {
-        if (pellets.Contains(arg1))
-            pellets.Remove(arg1);
+    private void HandleOnEaten(Pellet pellet, SnakeController eatenBy) {
+        if (pellets.Contains(pellet))
+            pellets.Remove(pellet);
     }
     
     // Update is called once per frame

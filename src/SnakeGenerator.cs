@@ -32,9 +32,9 @@ public class SnakeGenerator : IGenerator
 		board.CreateSnake(array);
 	}
 
-	void HandleOnLoadLevel (string obj, Level lvl)
+	void HandleOnLoadLevel (string levelID, Level lvl)
 	{
-		GenerateFromID(obj);
+		GenerateFromID(levelID);
 	}
 
 	public override int GetGeneratorVersion()

@@ -34,7 +34,7 @@ public class TouchMarker : MonoBehaviour {
 		SnakeLineDrawer.OnFinishedDrawingPath -= HandleOnFinishedDrawingPath;
 	}
 	
-	void HandleOnFinishedDrawingPath (Cell obj) {
+	void HandleOnFinishedDrawingPath (Cell cell) {
 		rowMarker.SetActive(false);
 		colMarker.SetActive(false);
 	}
