@@ -6,9 +6,6 @@ public class CheckAllLevelsAreValid : MonoBehaviour {
   ProgressionKeeper progressionKeeper;
   Board board;
 
-  public CheckAllLevelsAreValid() {
-  }
-
   /// <summary>
   /// Levels are loaded into the live board one after another, so after this runs the board holds
   /// the last hard level.

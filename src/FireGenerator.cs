@@ -69,10 +69,10 @@ public class FireGenerator : IGenerator
 
 	void ReRollNextFire()
 	{
-		float foo = ToIndexFloat (ids[nextFireIndex]);
+		float fireIndex = ToIndexFloat (ids[nextFireIndex]);
 		// A character mapping to index 0 gives a huge interval, so in practice no further fire
 		// starts.
-		fireStarter.stepsUntilNextFireStarts = Mathf.RoundToInt(foo != 0 ? stepsUntilNextFireStarts.Evaluate(foo) : 2.1464836e9f);
+		fireStarter.stepsUntilNextFireStarts = Mathf.RoundToInt(fireIndex != 0 ? stepsUntilNextFireStarts.Evaluate(fireIndex) : 2.1464836e9f);
 		nextFireIndex = (nextFireIndex + 3) % idStringLength;
 	}
 }

@@ -179,8 +179,8 @@ public class FireStarter : Enemy
 		TimeKeeper.OnFullStep -= OnFullStepChanceRolls;
 		// Extinguish removes cells from cellsAlight, so the grid is copied to a list before
 		// iterating.
-		List<FireCell> foo = ListUtils.ToList<FireCell>(cellsAlight);
-		foreach(FireCell cell in foo)
+		List<FireCell> cellsToExtinguish = ListUtils.ToList<FireCell>(cellsAlight);
+		foreach(FireCell cell in cellsToExtinguish)
 		{
 			if (cell != null)
 				cell.Extinguish();

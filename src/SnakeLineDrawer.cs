@@ -415,7 +415,7 @@ public class SnakeLineDrawer : MonoBehaviour, InputListener {
 		snakeRenderer.Clear();
 
 		if (paintingCells != null) {
-			snakeRenderer.CreateSnake(transform, paintingCells.ToArray(), (Snake.Direction)(headDirection == Snake.Direction.INVALID ? -1 : (int)headDirection), lineColour);
+			snakeRenderer.CreateSnake(transform, paintingCells.ToArray(), headDirection, lineColour);
 		}
 	}
 
