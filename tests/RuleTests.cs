@@ -5,7 +5,7 @@ using Xunit;
 using D = Snake.Direction;
 
 /// <summary>
-/// The rules the jobs rest on, related cases grouped.
+/// The rules that play rests on, related cases grouped.
 /// </summary>
 public class RuleTests : SceneTest {
 	[Fact]

@@ -3,11 +3,11 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// One test per job of JOBS.md, played through the scene as a player would.
+/// One test for each thing the game offers, played through the scene as a player would.
 /// </summary>
-public class JobTests : SceneTest {
+public class PlayTests : SceneTest {
 	[Fact]
-	public void Job01_MainMenuShowsSavedProgressHelpLinkAndClearing() {
+	public void MainMenuShowsSavedProgressHelpLinkAndClearing() {
 		Assert.Equal("Easy: level 1 of 2", Label("EasyProgress"));
 		Assert.Null(Label("EasyComplete"));
 		PlayerPrefs.SetInt(ProgressionKeeper.EASY_SAVE_KEY, 3);
@@ -33,7 +33,7 @@ public class JobTests : SceneTest {
 	}
 
 	[Fact]
-	public void Job02_NextLevelLoadsFromItsIdAndCountsDown() {
+	public void NextLevelLoadsFromItsIdAndCountsDown() {
 		PlayerPrefs.SetInt(Tutorial.COMPLETED_SAVE_KEY, 1);
 		Run("press MainMenuControl.StartNextEasyLevel");
 		Assert.Contains("Menu: out", player.Show());
@@ -55,7 +55,7 @@ public class JobTests : SceneTest {
 	}
 
 	[Fact]
-	public void Job03_TutorialFirstTimeRetriesOnDeathAndCompletesByTheExit() {
+	public void TutorialFirstTimeRetriesOnDeathAndCompletesByTheExit() {
 		Run("press MainMenuControl.StartNextEasyLevel");
 		Assert.Null(Label("CountdownLabel"));
 		Assert.Equal(new List<Cell> { new Cell(7, 4) }, Find('E'));
@@ -78,7 +78,7 @@ public class JobTests : SceneTest {
 	}
 
 	[Fact]
-	public void Job04_SteeringFollowsTheDrawnPathWithWarningAndGuideLines() {
+	public void SteeringFollowsTheDrawnPathWithWarningAndGuideLines() {
 		StartLevel("Easy");
 		Assert.Contains(new Cell(4, 0), Find('+'));
 		Run("down 4 5", "move 6 5");
@@ -97,7 +97,7 @@ public class JobTests : SceneTest {
 	}
 
 	[Fact]
-	public void Job05_EatingGrowsTheSnakeAndReachingTheTargetWinsAndSaves() {
+	public void EatingGrowsTheSnakeAndReachingTheTargetWinsAndSaves() {
 		StartLevel("Easy");
 		Place<PelletMultiplier>(4, 6);
 		Place<PelletMultiplier>(4, 8);
@@ -120,7 +120,7 @@ public class JobTests : SceneTest {
 	}
 
 	[Fact]
-	public void Job06_PelletKinds() {
+	public void PelletKinds() {
 		StartLevel("Medium");
 		Assert.Equal(new List<Cell> { new Cell(5, 7) }, Find('H'));
 		Place<PelletSpeedBoost>(6, 7);
@@ -141,7 +141,7 @@ public class JobTests : SceneTest {
 	}
 
 	[Fact]
-	public void Job07_RunningIntoAWallLosesAndTheNextLevelStartsCleanly() {
+	public void RunningIntoAWallLosesAndTheNextLevelStartsCleanly() {
 		StartLevel("Easy");
 		Place<PelletMultiplier>(0, 9);
 		Run("down 4 5", "move 6 5", "move 6 3", "up", "wait 2.5");
@@ -163,7 +163,7 @@ public class JobTests : SceneTest {
 	}
 
 	[Fact]
-	public void Job08_SpikeArrowLinesCrossAtTheIdsIntervalAndKillTheHead() {
+	public void SpikeArrowLinesCrossAtTheIdsIntervalAndKillTheHead() {
 		StartLevel("Medium");
 		Run("wait 14.9");
 		Assert.Empty(Find('A'));
@@ -179,7 +179,7 @@ public class JobTests : SceneTest {
 	}
 
 	[Fact]
-	public void Job09_FireStartsAtTheIdsIntervalSpreadsBurnsToAshAndKills() {
+	public void FireStartsAtTheIdsIntervalSpreadsBurnsToAshAndKills() {
 		StartLevel("Hard");
 		Run("wait 2.8");
 		Assert.Empty(Find('F'));
@@ -198,7 +198,7 @@ public class JobTests : SceneTest {
 	}
 
 	[Fact]
-	public void Job10_ExitingSnakeLeavesSegmentBySegmentScoringItsMultiplier() {
+	public void ExitingSnakeLeavesSegmentBySegmentScoringItsMultiplier() {
 		Run("press MainMenuControl.StartNextEasyLevel");
 		Place<PelletMultiplier>(4, 4);
 		Run("down 1 3", "move 1 4", "move 7 4", "up");
@@ -221,7 +221,7 @@ public class JobTests : SceneTest {
 	}
 
 	[Fact]
-	public void Job11_HoldingTheBodyBoostsWhileTheBoostTimeLasts() {
+	public void HoldingTheBodyBoostsWhileTheBoostTimeLasts() {
 		Restart(true);
 		StartLevel("Easy");
 		Cell body = Find('o')[0];
@@ -238,7 +238,7 @@ public class JobTests : SceneTest {
 	}
 
 	[Fact]
-	public void Job12_DrawingANewSnakeByHand() {
+	public void DrawingANewSnakeByHand() {
 		StartLevel("Medium");
 		string draw = "press SnakeInputManager.ForceManualBeginHandlingInput SnakeMaker";
 		Run(draw, "down 1 10", "move 2 10", "up");
@@ -258,7 +258,7 @@ public class JobTests : SceneTest {
 	}
 
 	[Fact]
-	public void Job13_CheckAllLevelsLogsEachLevel() {
+	public void CheckAllLevelsLogsEachLevel() {
 		scene.progression.easyLevels[0].targetLength = 91;
 		scene.progression.easyLevels[1].targetLength = 1000;
 		Run("press CheckAllLevelsAreValid.CheckAllLevels");
@@ -272,14 +272,14 @@ public class JobTests : SceneTest {
 	}
 
 	[Fact]
-	public void Job14_MenuTweensAreScaledToTheScreenHeight() {
+	public void MenuTweensAreScaledToTheScreenHeight() {
 		Assert.Contains("Menu tween out ends at -900,", player.Show());
 		Assert.Equal(1200, scene.menuTweens.infoPanelTweenOut.EndValue.y);
 		Assert.Equal(30, scene.menuTweens.infoButtonTweenIn.EndValue.y);
 	}
 
 	[Fact]
-	public void Job15_HeadHunterTakesAnEmptyCell() {
+	public void HeadHunterTakesAnEmptyCell() {
 		StartLevel("Easy");
 		for (int x = 0; x < 10; x++) {
 			for (int y = 0; y < 10; y++) {
